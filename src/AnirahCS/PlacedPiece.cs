@@ -1,0 +1,5 @@
+public struct PlacedPiece
+{
+    public GamePiece Piece;
+    public int Position;
+}
