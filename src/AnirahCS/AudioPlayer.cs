@@ -84,12 +84,14 @@ public sealed class AudioPlayer : IDisposable
         {
             SdlMixer.Mix_HaltMusic();
             SdlMixer.Mix_FreeMusic(music);
+            music = IntPtr.Zero;
         }
 
         // Initialize players.
-        if (Utils.StringIsNullOrEmpty(GameSettings.MusicTrack())) { return; }
+        string track = GameSettings.MusicTrack();
+        if (Utils.StringIsNullOrEmpty(track)) { return; }
 
-        string bestand = Utils.GetAbsoluteFilePath(GameSettings.MusicTrack());
+        string bestand = Utils.GetAbsoluteFilePath(track);
         aedApplication.Log.LogMessage(aedLogMessageType.Debug, ("Loading: ") + bestand);
         music = SdlMixer.Mix_LoadMUS(bestand);
         if (music == IntPtr.Zero)

@@ -134,8 +134,8 @@ public sealed class GameSettings
     public static void MusicTrack(string value)
     {
         musicPath = value;
-        UsesTrackSelector = (musicPath == ("Next")) ||
-                    (musicPath == ("Prev"));
+        UsesTrackSelector = (musicPath == ("-1")) ||
+                    (musicPath == ("-2"));
     }
     public static string GetMusicPath()
     {
@@ -325,8 +325,8 @@ public sealed class GameSettings
     /// <returns>Een string getal geformatteerd in de gebruikte taal</returns>
     public static string FormatNumber(int number)
     {
-            return number.ToString((""))
-                .Replace((""), GetCulture().NumberFormat.NumberGroupSeparator);
+            return number.ToString(("#,0"), CultureInfo.InvariantCulture)
+                .Replace((","), GetCulture().NumberFormat.NumberGroupSeparator);
     }
     /// <summary>
     /// Input: 0.75
@@ -338,7 +338,7 @@ public sealed class GameSettings
         // format: <decimalnumber><PercentSymbol>
         return string.Format(("{0}{1}"),
             // the decimalnumber
-            volume.ToString(("")).Replace(("."), GetCulture().NumberFormat.PercentDecimalSeparator),
+            (volume * 100).ToString(CultureInfo.InvariantCulture).Replace(("."), GetCulture().NumberFormat.PercentDecimalSeparator),
             // <PercentSymbol>
             GetCulture().NumberFormat.PercentSymbol);
     }
@@ -407,8 +407,8 @@ public sealed class GameSettings
             {
                 entry.PrimaryColor = new aedColor(
                     Utils.GetByte(n.Attributes[("BottomR")].Value),
-                    Utils.GetByte(n.Attributes[("BottomB")].Value),
-                    Utils.GetByte(n.Attributes[("BottomG")].Value), 0xFF);
+                    Utils.GetByte(n.Attributes[("BottomG")].Value),
+                    Utils.GetByte(n.Attributes[("BottomB")].Value), 0xFF);
             }
             if (entry.HasSecondaryColor)
             {

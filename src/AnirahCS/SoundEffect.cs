@@ -1,0 +1,13 @@
+namespace CyneRix.Anirah
+{
+    public enum SoundEffect
+    {
+        RollPip,
+        Fence,
+        BunkerFence,
+        FenceByMyself,
+        BunkerFenceByMyself,
+        Won,
+        Coin,
+    }
+}
