@@ -121,6 +121,13 @@ public class GameTests
             mode.Ruleset = (PlayingRuleset)i;
             Assert.Equal(names[i], mode.GetDisplayName());
         }
+
+        // Ook zonder het bestand van nl-NL: geen eindeloze terugval.
+        string dutch = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ("language"), ("nl-NL"), ("source.bin"));
+        File.Move(dutch, dutch + (".weg"));
+        try { GameSettings.Language(("en-US")); }
+        finally { File.Move(dutch + (".weg"), dutch); }
+        Assert.Equal(("nl-NL"), GameSettings.Language());
     }
 
     [Fact]
@@ -139,6 +146,9 @@ public class GameTests
                 GameSettings.MusicVolume = 0.5f;
                 audio.ApplyVolume();
                 Thread.Sleep(1500);
+                // SDL_mixer meld het einde op zijn audio thread; de spel loop start het nummer opnieuw.
+                Assert.Equal(0, SdlMixer.Mix_PlayingMusic());
+                audio.OnMusicFinished();
                 Assert.Equal(1, SdlMixer.Mix_PlayingMusic());
                 GameSettings.MusicTrack(("System|Default"));
                 audio.PlayMusic();

@@ -12,6 +12,10 @@ public sealed class AudioPlayer : IDisposable
     /// </summary>
     IntPtr music = IntPtr.Zero;
     /// <summary>
+    /// Gezet door SDL_mixer op zijn audio thread als de muziek klaar is.
+    /// </summary>
+    volatile bool musicEnded = false;
+    /// <summary>
     /// Effecten, kort.
     /// </summary>
     IntPtr rollPipSound = IntPtr.Zero;
@@ -104,11 +108,17 @@ public sealed class AudioPlayer : IDisposable
             aedApplication.Log.LogMessage(aedLogMessageType.Error, SdlMixer.Mix_GetError());
         }
 
-        musicFinished = new SdlMixer.MusicFinishedDelegate(OnMusicFinished);
+        musicFinished = new SdlMixer.MusicFinishedDelegate(delegate { musicEnded = true; });
         SdlMixer.Mix_HookMusicFinished(musicFinished);
     }
-    private void OnMusicFinished()
+    /// <summary>
+    /// Start de muziek opnieuw als die klaar is. Vanuit de spel loop: op de audio thread
+    /// van SDL_mixer mag geen mixer functie aangeroepen worden.
+    /// </summary>
+    public void OnMusicFinished()
     {
+        if (! musicEnded) { return; }
+        musicEnded = false;
         SdlMixer.Mix_FreeMusic(music);
         music = IntPtr.Zero;
         PlayMusic();

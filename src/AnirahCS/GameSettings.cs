@@ -377,7 +377,7 @@ public sealed class GameSettings
         string pad = Utils.GetAbsoluteFilePath(("language|") + name + ("|source.bin"));
         if (! File.Exists(pad))
         {
-            Language(("nl-NL"));
+            if (name != ("nl-NL")) { Language(("nl-NL")); }
             return;
         }
         aedApplication.LoadLanguageResourceFile(language, pad);

@@ -49,6 +49,7 @@ public static class Program
             {
                 if (vakje.IsMouseOver()) { vakje.Pulsing(true); }
             }
+            audio.OnMusicFinished();
             aedApplication.Render();
             Sdl.SDL_Delay(20);
         }
