@@ -112,10 +112,9 @@ public sealed class GameSettings
                     }
                     break;
 
-                // prev
+                // willekeurig
                 case -2:
-                    int diff = cmb.Items.Count - 4;
-                    trackIndex = RandomSource.dy(0, diff, trackIndex);
+                    trackIndex = RandomSource.Next(0, cmb.Items.Count - 4, trackIndex);
                     break;
 
                 // default
@@ -275,14 +274,14 @@ public sealed class GameSettings
         StreamWriter sw = File.CreateText(ConfigFilePath);
         sw.WriteLine(string.Format(("{0}={1}"), ("Ruleset"), Ruleset().ToString()));
         sw.WriteLine(string.Format(("{0}={1}"), ("Difficulty"), CurrentDifficulty().ToString()));
-        sw.WriteLine(string.Format(("{0}={1}"), ("Sounds"), RandomSource.jf(DataFolder)));
+        sw.WriteLine(string.Format(("{0}={1}"), ("Sounds"), RandomSource.ToSystemPath(DataFolder)));
         sw.WriteLine(string.Format(("{0}={1}"), ("Background"), PlayerName));
-        sw.WriteLine(string.Format(("{0}={1}"), ("Music"), RandomSource.jf(GetMusicPath())));
+        sw.WriteLine(string.Format(("{0}={1}"), ("Music"), RandomSource.ToSystemPath(GetMusicPath())));
         sw.WriteLine(string.Format(("{0}={1}"), ("ScreenWidth"), ScreenWidth()));
         sw.WriteLine(string.Format(("{0}={1}"), ("ScreenHeight"), ScreenHeight()));
         sw.WriteLine(string.Format(("{0}={1}"), ("Fullscreen"), Fullscreen));
         sw.WriteLine(string.Format(("{0}={1}"), ("Language"), Language()));
-        sw.WriteLine(string.Format(("{0}={1}"), ("Trey"), RandomSource.jf(skinPath)));
+        sw.WriteLine(string.Format(("{0}={1}"), ("Trey"), RandomSource.ToSystemPath(skinPath)));
         sw.WriteLine(string.Format(("{0}={1}"), ("SoundVolume"), SoundVolume));
         sw.WriteLine(string.Format(("{0}={1}"), ("MusicVolume"), MusicVolume));
         sw.WriteLine(string.Format(("{0}={1}"), ("MusicNumber"), MusicEnabled));
@@ -456,13 +455,13 @@ public sealed class GameSettings
         Sdl.SDL_VideoInfo data = (Sdl.SDL_VideoInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(Sdl.SDL_GetVideoInfo(), typeof(Sdl.SDL_VideoInfo));
         int sw = data.current_w;
         int sh = data.current_h;
-        bool IsWide = false;
+        bool isWide = false;
 
         if ((sw / 16) * 9 == sh || (sw / 16) * 10 == sh)
         {
-            IsWide = true;
+            isWide = true;
         }
-        if (IsWide && sh < 800)
+        if (isWide && sh < 800)
         {
             // 16:10/16:9 width
             ScreenWidth(1152);

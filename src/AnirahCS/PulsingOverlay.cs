@@ -123,9 +123,9 @@ public sealed class PulsingOverlay : aedStaticImage
 
     private void OnTimerAlarm(object sender, aedEventArgs e)
     {
-        pulseColor.RedValue = Utils.GetByte(Utils.GetInt(pulseColor.RedValue) + RandomSource.dy(40, 80) % 255);
-        pulseColor.GreenValue = Utils.GetByte(Utils.GetInt(pulseColor.GreenValue) + RandomSource.dy(40, 80) % 255);
-        pulseColor.BlueValue = Utils.GetByte(Utils.GetInt(pulseColor.BlueValue) + RandomSource.dy(40, 80) % 255);
+        pulseColor.RedValue = Utils.GetByte(Utils.GetInt(pulseColor.RedValue) + RandomSource.Next(40, 80) % 255);
+        pulseColor.GreenValue = Utils.GetByte(Utils.GetInt(pulseColor.GreenValue) + RandomSource.Next(40, 80) % 255);
+        pulseColor.BlueValue = Utils.GetByte(Utils.GetInt(pulseColor.BlueValue) + RandomSource.Next(40, 80) % 255);
     }
 
     /// <summary>

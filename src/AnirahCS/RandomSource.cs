@@ -11,7 +11,7 @@ public static class RandomSource
     /// <summary>
     /// Willekeurig getal van min tot (zonder) max.
     /// </summary>
-    public static int dy(int min, int max)
+    public static int Next(int min, int max)
     {
         lock (random)
         {
@@ -22,20 +22,20 @@ public static class RandomSource
     /// Willekeurig getal van min tot (zonder) max, anders dan not
     /// zolang het bereik een ander getal heeft.
     /// </summary>
-    public static int dy(int min, int max, int not)
+    public static int Next(int min, int max, int not)
     {
         if (not < min || not >= max || max - min < 2)
         {
-            return dy(min, max);
+            return Next(min, max);
         }
-        int result = dy(min, max - 1);
+        int result = Next(min, max - 1);
         return result >= not ? result + 1 : result;
     }
 
     /// <summary>
     /// Het omgekeerde van GameSettings.NormalizePath: '|' word weer het scheidingsteken van het systeem.
     /// </summary>
-    public static string jf(string path)
+    public static string ToSystemPath(string path)
     {
         return path.Replace('|', Path.DirectorySeparatorChar);
     }
