@@ -33,7 +33,7 @@ public static class Program
 
         // Vakje 0 word het thuisvakje (-1), 1 t/m 12 de doelvakjes; op een rij in het speelveld.
         aedRect veld = GameSettings.LayoutRect();
-        short maat = Utils.GetShort(Math.Min(veld.Width / 13, (int)veld.Height) - 4);
+        short maat = Utils.GetShort(Math.Min(veld.Width / 13, veld.Height) - 4);
         List<PulsingOverlay> vakjes = new List<PulsingOverlay>();
         for (int i = 0; i < 13; i++)
         {

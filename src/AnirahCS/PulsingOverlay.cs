@@ -46,7 +46,7 @@ public sealed class PulsingOverlay : aedStaticImage
     /// True = Kan altijd belegt worden.
     /// False = Afhankelijk van de regels.
     /// </returns>
-    public bool IsHidden()
+    public bool IsHome()
     {
         return Index == -1;
     }
@@ -103,7 +103,7 @@ public sealed class PulsingOverlay : aedStaticImage
 
         if (dimmed)
         {
-            IntPtr bitmap = DrawLibs.CreateSurface(0x4001, (int)this.position.Width, (int)this.position.Height);
+            IntPtr bitmap = DrawLibs.CreateSurface(0x4001, this.position.Width, this.position.Height);
             Sdl.SDL_Rect rect = Utils.GetRectFromSurface(bitmap);
             // Semi-transparant, zwart en vervagend.
             Sdl.SDL_FillRect(bitmap, ref rect,
@@ -113,7 +113,7 @@ public sealed class PulsingOverlay : aedStaticImage
         }
         else if (pulsing)
         {
-            IntPtr bitmap = DrawLibs.CreateSurface(0x4001, (int)this.position.Width, (int)this.position.Height);
+            IntPtr bitmap = DrawLibs.CreateSurface(0x4001, this.position.Width, this.position.Height);
             Sdl.SDL_Rect rect = Utils.GetRectFromSurface(bitmap);
             Sdl.SDL_FillRect(bitmap, ref rect, pulseColor.GetSDLInt(bitmap));
             Sdl.SDL_BlitSurface(bitmap, ref rect, this.sdlSurface, ref rect);
@@ -123,9 +123,9 @@ public sealed class PulsingOverlay : aedStaticImage
 
     private void OnTimerAlarm(object sender, aedEventArgs e)
     {
-        pulseColor.RedValue = Utils.GetByte(Utils.GetInt(pulseColor.RedValue) + RandomSource.Next(40, 80) % 255);
-        pulseColor.GreenValue = Utils.GetByte(Utils.GetInt(pulseColor.GreenValue) + RandomSource.Next(40, 80) % 255);
-        pulseColor.BlueValue = Utils.GetByte(Utils.GetInt(pulseColor.BlueValue) + RandomSource.Next(40, 80) % 255);
+        pulseColor.RedValue = Utils.GetByte(pulseColor.RedValue + RandomSource.Next(40, 80) % 255);
+        pulseColor.GreenValue = Utils.GetByte(pulseColor.GreenValue + RandomSource.Next(40, 80) % 255);
+        pulseColor.BlueValue = Utils.GetByte(pulseColor.BlueValue + RandomSource.Next(40, 80) % 255);
     }
 
     /// <summary>
@@ -134,7 +134,7 @@ public sealed class PulsingOverlay : aedStaticImage
     public override string ToString()
     {
         return ("Index: ") + Id + ("\tFunction: ") +
-            (this.IsHidden() ? ("Home") : ("HomeOf: ") + Index + ("!"));
+            (this.IsHome() ? ("Home") : ("HomeOf: ") + Index + ("!"));
     }
 
     public void Detach()
