@@ -63,8 +63,8 @@ public sealed class AudioPlayer : IDisposable
     /// </summary>
     public void ApplyVolume()
     {
-        int m = Utils.GetInt(Math.Floor(GameSettings.MusicVolume * 128));
-        int e = Utils.GetInt(Math.Floor(GameSettings.SoundVolume * 128));
+        int m = Utils.GetInt(Math.Floor(GameSettings.MusicVolume * SdlMixer.MIX_MAX_VOLUME));
+        int e = Utils.GetInt(Math.Floor(GameSettings.SoundVolume * SdlMixer.MIX_MAX_VOLUME));
         SdlMixer.Mix_Volume(-1, e);
         SdlMixer.Mix_VolumeMusic(m);
 
