@@ -98,14 +98,14 @@ public class GameTests
     {
         LoadSettings();
         ThemeEntry news = GameSettings.FindTheme(("Media|News1.png"));
-        Assert.True(news.IsEnabled && news.HasPrimaryColor && news.HasSecondaryColor);
-        Assert.Equal(new byte[] { 10, 200, 30, 0xFF }, new byte[] { news.PrimaryColor.RedValue,
-            news.PrimaryColor.GreenValue, news.PrimaryColor.BlueValue, news.PrimaryColor.AlphaValue });
-        Assert.Equal(new byte[] { 20, 40, 60, 128 }, new byte[] { news.SecondaryColor.RedValue,
-            news.SecondaryColor.GreenValue, news.SecondaryColor.BlueValue, news.SecondaryColor.AlphaValue });
+        Assert.True(news.TransitionFade && news.UseBottomColor && news.UseTopColor);
+        Assert.Equal(new byte[] { 10, 200, 30, 0xFF }, new byte[] { news.BottomColor.RedValue,
+            news.BottomColor.GreenValue, news.BottomColor.BlueValue, news.BottomColor.AlphaValue });
+        Assert.Equal(new byte[] { 20, 40, 60, 128 }, new byte[] { news.TopColor.RedValue,
+            news.TopColor.GreenValue, news.TopColor.BlueValue, news.TopColor.AlphaValue });
         ThemeEntry system = GameSettings.FindTheme(("Special"));
         Assert.Equal(("System"), system.Name);
-        Assert.False(system.IsEnabled || system.HasPrimaryColor || system.HasSecondaryColor);
+        Assert.False(system.TransitionFade || system.UseBottomColor || system.UseTopColor);
         Assert.Throws<InvalidDataException>(() => GameSettings.FindTheme(("Media|Unknown.png")));
     }
 

@@ -397,21 +397,21 @@ public sealed class GameSettings
         {
             ThemeEntry entry = new ThemeEntry();
             entry.Name = Utils.GetString(n.Attributes[("FileName")].Value);
-            entry.IsEnabled = Utils.GetBool(n.Attributes[("TransitionFade")].Value);
-            entry.HasPrimaryColor = Utils.GetBool(n.Attributes[("UseBottomColor")].Value);
-            entry.HasSecondaryColor = Utils.GetBool(n.Attributes[("UseTopColor")].Value);
-            entry.PrimaryColor = aedColor.Black.Clone();
-            entry.SecondaryColor = aedColor.Black.Clone();
-            if (entry.HasPrimaryColor)
+            entry.TransitionFade = Utils.GetBool(n.Attributes[("TransitionFade")].Value);
+            entry.UseBottomColor = Utils.GetBool(n.Attributes[("UseBottomColor")].Value);
+            entry.UseTopColor = Utils.GetBool(n.Attributes[("UseTopColor")].Value);
+            entry.BottomColor = aedColor.Black.Clone();
+            entry.TopColor = aedColor.Black.Clone();
+            if (entry.UseBottomColor)
             {
-                entry.PrimaryColor = new aedColor(
+                entry.BottomColor = new aedColor(
                     Utils.GetByte(n.Attributes[("BottomR")].Value),
                     Utils.GetByte(n.Attributes[("BottomG")].Value),
                     Utils.GetByte(n.Attributes[("BottomB")].Value), 0xFF);
             }
-            if (entry.HasSecondaryColor)
+            if (entry.UseTopColor)
             {
-                entry.SecondaryColor = new aedColor(
+                entry.TopColor = new aedColor(
                     Utils.GetByte(n.Attributes[("TopR")].Value),
                     Utils.GetByte(n.Attributes[("TopG")].Value),
                     Utils.GetByte(n.Attributes[("TopB")].Value),

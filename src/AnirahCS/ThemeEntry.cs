@@ -3,9 +3,9 @@ using CyneRix.SDLWinMgr.aedGUI;
 public struct ThemeEntry
 {
     public string Name;
-    public bool IsEnabled;
-    public bool HasPrimaryColor;
-    public bool HasSecondaryColor;
-    public aedColor SecondaryColor;
-    public aedColor PrimaryColor;
+    public bool TransitionFade;
+    public bool UseBottomColor;
+    public bool UseTopColor;
+    public aedColor TopColor;
+    public aedColor BottomColor;
 }
