@@ -41,12 +41,12 @@ public sealed class GameSettings
     private static PlayingRuleset ruleset = PlayingRuleset.Standard;
     private static Difficulty difficulty = Difficulty.Easy;
     public static string DataFolder = ("");
-    public static bool SoundEnabled = true;
+    public static bool ShowDoneAnimals = true;
     public static bool SettingsDirty = false;
     public static bool IsDefaultEnabled = true;
     public static bool UsesTrackSelector = false;
-    public static string PlayerName = ("");
-    public static bool ShowHints = false;
+    public static string Background = ("");
+    public static bool ShowCountingPawns = false;
     public static bool Fullscreen = false;
     public static bool MusicEnabled = false;
     /// <summary>
@@ -58,11 +58,11 @@ public sealed class GameSettings
     /// </summary>
     public static float MusicVolume = 0.6f;
 
-    public static string SkinFolder()
+    public static string SkinPath()
     {
         return skinPath;
     }
-    public static void SkinFolder(string value)
+    public static void SkinPath(string value)
     {
         skinPath = value;
     }
@@ -214,7 +214,7 @@ public sealed class GameSettings
                         CurrentDifficulty((Difficulty)Enum.Parse(typeof(Difficulty), split[1]));
                         break;
                     case ("Background"):
-                        PlayerName = split[1];
+                        Background = split[1];
                         break;
                     case ("Music"):
                         MusicTrack(NormalizePath(split[1]));
@@ -247,10 +247,10 @@ public sealed class GameSettings
                         MusicEnabled = Utils.GetBool(split[1]);
                         break;
                     case ("ShowDoneAnimals"):
-                        SoundEnabled = Utils.GetBool(split[1]);
+                        ShowDoneAnimals = Utils.GetBool(split[1]);
                         break;
                     case ("ShowCountingPawns"):
-                        ShowHints = Utils.GetBool(split[1]);
+                        ShowCountingPawns = Utils.GetBool(split[1]);
                         break;
                     default:
                         Console.WriteLine(("r.Load error: Unknown option: ") + split[0] + ("\tIgnored."));
@@ -275,7 +275,7 @@ public sealed class GameSettings
         sw.WriteLine(string.Format(("{0}={1}"), ("Ruleset"), Ruleset().ToString()));
         sw.WriteLine(string.Format(("{0}={1}"), ("Difficulty"), CurrentDifficulty().ToString()));
         sw.WriteLine(string.Format(("{0}={1}"), ("Sounds"), RandomSource.ToSystemPath(DataFolder)));
-        sw.WriteLine(string.Format(("{0}={1}"), ("Background"), PlayerName));
+        sw.WriteLine(string.Format(("{0}={1}"), ("Background"), Background));
         sw.WriteLine(string.Format(("{0}={1}"), ("Music"), RandomSource.ToSystemPath(GetMusicPath())));
         sw.WriteLine(string.Format(("{0}={1}"), ("ScreenWidth"), ScreenWidth()));
         sw.WriteLine(string.Format(("{0}={1}"), ("ScreenHeight"), ScreenHeight()));
@@ -285,8 +285,8 @@ public sealed class GameSettings
         sw.WriteLine(string.Format(("{0}={1}"), ("SoundVolume"), SoundVolume));
         sw.WriteLine(string.Format(("{0}={1}"), ("MusicVolume"), MusicVolume));
         sw.WriteLine(string.Format(("{0}={1}"), ("MusicNumber"), MusicEnabled));
-        sw.WriteLine(string.Format(("{0}={1}"), ("ShowDoneAnimals"), SoundEnabled));
-        sw.WriteLine(string.Format(("{0}={1}"), ("ShowCountingPawns"), ShowHints));
+        sw.WriteLine(string.Format(("{0}={1}"), ("ShowDoneAnimals"), ShowDoneAnimals));
+        sw.WriteLine(string.Format(("{0}={1}"), ("ShowCountingPawns"), ShowCountingPawns));
         sw.Close();
     }
 
