@@ -52,7 +52,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_StartShowsTheBoardAndSavesTheSettingsAtTheEnd()
+    public void StartShowsTheBoardAndSavesTheSettingsAtTheEnd()
     {
         string folder = AppDomain.CurrentDomain.BaseDirectory;
         if (Directory.Exists(Path.Combine(folder, ("config")))) { Directory.Delete(Path.Combine(folder, ("config")), true); }
@@ -72,7 +72,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_EverySavedKeyIsReadBackAndAnUnknownKeyIsIgnored()
+    public void EverySavedKeyIsReadBackAndAnUnknownKeyIsIgnored()
     {
         string[][] configs = {
             new string[] { ("Ruleset=DiceMode"), ("Difficulty=Hard"), ("Sounds=Media/Sounds"), ("Background=Anna"),
@@ -94,7 +94,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_ThemesAreFoundByTheLastPartOfTheirPath()
+    public void ThemesAreFoundByTheLastPartOfTheirPath()
     {
         LoadSettings();
         ThemeEntry news = GameSettings.FindTheme(("Media|News1.png"));
@@ -110,7 +110,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_ALanguageWithoutFileFallsBackToDutchCaptions()
+    public void ALanguageWithoutFileFallsBackToDutchCaptions()
     {
         GameSettings.Language(("en-US"));
         Assert.Equal(("nl-NL"), GameSettings.Language());
@@ -131,7 +131,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_MusicStartsAgainWhenItEndsAndFollowsTheVolume()
+    public void MusicStartsAgainWhenItEndsAndFollowsTheVolume()
     {
         GameSettings.MusicTrack(("Music|Vamp_Salute_Ensiferum.mp3"));
         GameSettings.MusicVolume = 0.6f;
@@ -160,7 +160,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_TheSelectorPlaysTheTracksInTurnOrARandomOther()
+    public void TheSelectorPlaysTheTracksInTurnOrARandomOther()
     {
         Program.CreateMusicList(new string[] { ("Music|Vamp_Salute_Ensiferum.mp3"), ("Media|Coin.ogg") });
         GameSettings.MusicVolume = 0.5f;
@@ -190,7 +190,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_EachEffectPlaysOnAFreeChannelAndDisposeClosesTheAudio()
+    public void EachEffectPlaysOnAFreeChannelAndDisposeClosesTheAudio()
     {
         GameSettings.MusicTrack(("System|Default"));
         AudioPlayer audio = new AudioPlayer();
@@ -206,7 +206,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_TheSquarePulsesUnderTheMouseAndDims()
+    public void TheSquarePulsesUnderTheMouseAndDims()
     {
         PulsingOverlay square = new PulsingOverlay(3);
         square.Create(aedApplication.RootWidget, ("square"), 20, 20);
@@ -238,7 +238,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_TheBestResolutionForTheDesktopAndTheLayoutFollowingIt()
+    public void TheBestResolutionForTheDesktopAndTheLayoutFollowingIt()
     {
         // Bureaublad (de huidige video mode) en de beste maat: 16:9, 16:10, anders lager dan 800, de rest.
         int[,] sizes = { { 1280, 720, 1152, 648 }, { 1152, 720, 1152, 648 }, { 1024, 768, 800, 600 }, { 1280, 1024, 1024, 768 } };
@@ -255,7 +255,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_NumbersInTheChosenLanguage()
+    public void NumbersInTheChosenLanguage()
     {
         LoadSettings(("Language=nl-NL"));
         Assert.Equal(("1.234.567"), GameSettings.FormatNumber(1234567));
